@@ -1,0 +1,112 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// The level's manager. Spawns the current character (StoreManager) at spawnPoint on Start, unless
+/// spawnAtStart is off: the boss level spawns it itself through BossW6.MainFight. A spawned player
+/// cannot play until EnablePlayer. Coins, gems and enemies add themselves to the totals; the
+/// manager counts what is collected or killed into GameData.instance.tempLevel and takes a
+/// collected coin or gem out of play (deactivates it). KillPlayer raises OnDie, stops the player,
+/// then after respawnDelay puts it back at spawnPoint, lets it play and raises OnRespawn.
+/// endStage marks the level finished and loads endScene through LoadingAsync's result screen (4).
+/// </summary>
+public class Manager : MonoBehaviour
+{
+    public static Manager MasterGame;
+
+    public PlayerManager player;
+    public Transform spawnPoint;
+    public bool spawnAtStart = true;
+    public float respawnDelay = 2f;
+    public string endScene = "Maximonde";
+
+    public int coinTotal;
+    public int gemsTotal;
+    public int enemyTotal;
+
+    public Action OnRespawn;
+    public Action OnDie;
+
+    bool isDead;
+
+    void Awake()
+    {
+        MasterGame = this;
+    }
+
+    void OnDestroy()
+    {
+        if (MasterGame == this)
+        {
+            MasterGame = null;
+        }
+    }
+
+    void Start()
+    {
+        if (spawnAtStart)
+        {
+            SpawnPlayer();
+            EnablePlayer();
+        }
+    }
+
+    public void SpawnPlayer()
+    {
+        GameObject go = Instantiate(StoreManager.instance.CurrentCharacter.prefab, spawnPoint.position, spawnPoint.rotation);
+        player = go.GetComponent<PlayerManager>();
+        player._states.canPlay = false;
+        player._states.activeInputs = false;
+    }
+
+    public void EnablePlayer()
+    {
+        player._states.canPlay = true;
+        player._states.activeInputs = true;
+    }
+
+    public void ajoutPiece(Coin coin)
+    {
+        if (!coin.gameObject.activeSelf) return;
+        GameData.instance.tempLevel.collectedCoins++;
+        coin.gameObject.SetActive(false);
+    }
+
+    public void ajoutGem(GameObject gem)
+    {
+        if (!gem.activeSelf) return;
+        GameData.instance.tempLevel.collectedGems++;
+        gem.SetActive(false);
+    }
+
+    public void KillEnemy()
+    {
+        GameData.instance.tempLevel.ennemiesKilled++;
+    }
+
+    public void KillPlayer()
+    {
+        // A death already in progress ignores further kills until the respawn.
+        if (isDead) return;
+        isDead = true;
+        player._states.canPlay = false;
+        if (OnDie != null) OnDie();
+        StartCoroutine(Respawn());
+    }
+
+    IEnumerator Respawn()
+    {
+        yield return new WaitForSeconds(respawnDelay);
+        player.transform.position = spawnPoint.position;
+        isDead = false;
+        EnablePlayer();
+        if (OnRespawn != null) OnRespawn();
+    }
+
+    public void endStage()
+    {
+        GameData.instance.tempLevel.finished = true;
+        LoadingAsync.instance.LoadScene(endScene, 4);
+    }
+}
