@@ -1,0 +1,63 @@
+using UnityEngine;
+using Xunit;
+
+// J1 (the level starts) and J2 (the player plays).
+public class LevelTests
+{
+    [Fact]
+    public void LevelSpawnsThePlayerAndCountsWhatIsPresent()
+    {
+        Manager manager = TestLevel.Start(new Vector3(2, 0.5f, 0));
+        for (int i = 0; i < 3; i++) new GameObject("coin").AddComponent<Coin>();
+        new GameObject("gem").AddComponent<Gem>();
+        var enemy = new GameObject("enemy");
+        enemy.AddComponent<BoxCollider2D>();
+        enemy.AddComponent<enemy>();
+        Host.RunFrames(2);
+        Assert.Equal("Player(Clone)", manager.player.name);
+        Assert.Equal(new Vector3(2, 0.5f, 0), manager.player.transform.position);
+        Assert.Equal(3, manager.coinTotal);
+        Assert.Equal(1, manager.gemsTotal);
+        Assert.Equal(1, manager.enemyTotal);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void PlayerRunsJumpsLandsDiesAndRespawns()
+    {
+        Manager manager = TestLevel.Start(new Vector3(0, 0.5f, 0));
+        PlayerManager player = manager.player;
+        int died = 0, respawned = 0;
+        manager.OnDie += () => died++;
+        manager.OnRespawn += () => respawned++;
+        var zone = new GameObject("zone");
+        zone.tag = "DeathZone";
+        zone.transform.position = new Vector3(12, 0.5f, 0);
+        zone.AddComponent<BoxCollider2D>().isTrigger = true;
+        Host.RunFrames(10);
+        Assert.True(player._states.grounded);
+
+        TestLevel.Input.SetAxis("Horizontal", 1);
+        Host.RunSeconds(1);
+        Assert.Equal(player._params.runSpeed, player.transform.position.x, 1);
+        Assert.Equal(player._params.runSpeed, player._velocity.x, 2);
+
+        TestLevel.Input.SetButton("Jump", true);
+        Host.RunFrames(10);
+        Assert.False(player._states.grounded);
+        Assert.True(player.transform.position.y > 1);
+        TestLevel.Input.SetButton("Jump", false);
+        Host.RunSeconds(2);
+        Assert.Equal(1, died);
+        Assert.False(player._states.canPlay);
+
+        TestLevel.Input.SetAxis("Horizontal", 0);
+        Host.RunSeconds(manager.respawnDelay);
+        Assert.Equal(1, respawned);
+        Assert.Equal(new Vector3(0, 0.5f, 0), player.transform.position);
+        Host.RunFrames(5);
+        Assert.True(player._states.grounded);
+        Assert.True(player._states.canPlay);
+        Assert.Empty(Host.errors);
+    }
+}
