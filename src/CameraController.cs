@@ -217,11 +217,10 @@ public class CameraController : MonoBehaviour
         float clampedX;
         float clampedY;
 
-        // clampPos is only turned on by GetLevelBounds, which is only called while it is already
-        // true.
+        // GetLevelBounds turns clampPos on while a camera zone is in view.
+        GetLevelBounds();
         if (clampPos)
         {
-            GetLevelBounds();
             clampedX = Mathf.Clamp(newCameraPosition.x, minPos.x, maxPos.x);
             clampedY = Mathf.Clamp(newCameraPosition.y, minPos.y, maxPos.y);
         }
@@ -279,9 +278,8 @@ public class CameraController : MonoBehaviour
         // Only colliders on layer 30 count as camera zones, and at most 10 are collected.
         Physics2D.OverlapAreaNonAlloc(newCameraPosition + new Vector3(-cameraWidth / 2, cameraHeight / 2), newCameraPosition + new Vector3(cameraWidth / 2, -cameraHeight / 2), camZones, 1 << 30);
 
-        // This test is true every time because the array always has length 10, so the else branch
-        // never runs.
-        if (camZones != null && camZones.Length > 0)
+        // The buffer fills from its start, so an empty first entry means no zone in view.
+        if (camZones[0] != null)
         {
             clampPos = true;
             bool haveToInitialize = true;

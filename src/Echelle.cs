@@ -80,10 +80,6 @@ public class Echelle : MonoBehaviour {
                 _alpha = Mathf.Abs(posd.x - pathFollow.info.nodes[0].startCol.transform.position.x) / pathFollow.info.TotalLength;
             }
             _alpha = Mathf.Clamp01(_alpha);
-            if (pathFollow.invert) {
-                // An inverted path runs the other way, so the fraction is mirrored.
-                _alpha = 1-_alpha;
-            }
 
         } else if (dummies.Count>=2) // si on a plusieurs dummy on prend le point entre les deux plus proches
         {

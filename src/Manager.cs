@@ -9,7 +9,8 @@ using UnityEngine;
 /// manager counts what is collected or killed into GameData.instance.tempLevel and takes a
 /// collected coin or gem out of play (deactivates it). KillPlayer raises OnDie, stops the player,
 /// then after respawnDelay puts it back at spawnPoint, lets it play and raises OnRespawn.
-/// endStage marks the level finished and loads endScene through LoadingAsync's result screen (4).
+/// endStage marks the level finished and loads the next level (tempLevel.nextLevel) through
+/// LoadingAsync's result screen (4).
 /// </summary>
 public class Manager : MonoBehaviour
 {
@@ -19,7 +20,6 @@ public class Manager : MonoBehaviour
     public Transform spawnPoint;
     public bool spawnAtStart = true;
     public float respawnDelay = 2f;
-    public string endScene = "Maximonde";
 
     public int coinTotal;
     public int gemsTotal;
@@ -107,6 +107,6 @@ public class Manager : MonoBehaviour
     public void endStage()
     {
         GameData.instance.tempLevel.finished = true;
-        LoadingAsync.instance.LoadScene(endScene, 4);
+        LoadingAsync.instance.LoadScene(GameData.instance.tempLevel.nextLevel, 4);
     }
 }

@@ -207,6 +207,7 @@ public class SocialManager : MonoBehaviour
         if (isUpdatingFriends) return;
         // The list is replaced, not cleared, so code holding the old list keeps the old contents.
         friends = new List<FacebookFriend>();
+        friendsPlayfabIds.Clear();
 
         if (FB.IsLoggedIn && PlayFabClientAPI.IsClientLoggedIn() && GameData.instance.userInfo != null && GameData.instance.userInfo.AccountInfo.FacebookInfo != null)
         {

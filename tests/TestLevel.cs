@@ -40,6 +40,13 @@ public static class TestLevel
         return root;
     }
 
+    static GameObject Child(GameObject parent, string name)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+
     public static Manager Start(Vector3 spawn, bool spawnAtStart = true)
     {
         Host.Reset();
@@ -50,12 +57,11 @@ public static class TestLevel
         sound.bossMusic = game.AddComponent<AudioSource>();
         sound.enemySound = game.AddComponent<AudioSource>();
         sound.endLevelMusic = game.AddComponent<AudioSource>();
-        var text = new GameObject("loadingText");
-        text.AddComponent<Animator>();
         var loading = game.AddComponent<LoadingAsync>();
-        loading.loadingText = text.AddComponent<Text>();
-        loading.Casque = new GameObject("Casque");
-        loading.ScreenFade = new[] { new GameObject("fade") };
+        loading.loadingText = Child(game, "loadingText").AddComponent<Text>();
+        loading.loadingText.gameObject.AddComponent<Animator>();
+        loading.Casque = Child(game, "Casque");
+        loading.ScreenFade = new[] { Child(game, "fade") };
         game.AddComponent<GuiManager>().iconCoins = new GameObject("icon").AddComponent<Image>();
         var cam = new GameObject("Main Camera");
         cam.tag = "MainCamera";

@@ -43,6 +43,7 @@ namespace Facebook.Unity
     {
         static HideUnityDelegate onHide;
         static int tokens;
+        static Action pending;
 
         public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
@@ -54,17 +55,23 @@ namespace Facebook.Unity
             {
                 IsInitialized = false;
                 onHide = null;
+                pending = null;
                 AccessToken.CurrentAccessToken = null;
                 FBHost.Clear();
             };
+            UnityEngine.Host.AfterUpdate += () => { Action p = pending; pending = null; if (p != null) p(); };
         }
 
+        // The SDK loads on its own: initialised, and onInitComplete called, in the next frame's update.
         public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null)
         {
-            IsInitialized = true;
             onHide = onHideUnity;
-            if (FBHost.sessionExists && !IsLoggedIn && FBHost.Find(FBHost.account) != null) StartSession();
-            if (onInitComplete != null) onInitComplete();
+            pending += () =>
+            {
+                IsInitialized = true;
+                if (FBHost.sessionExists && !IsLoggedIn && FBHost.Find(FBHost.account) != null) StartSession();
+                try { if (onInitComplete != null) onInitComplete(); } catch (Exception e) { UnityEngine.Host.Report(e); }
+            };
         }
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)

@@ -1,6 +1,7 @@
 // Stand-in for the engine's UI components (UnityEngine.UI): Graphic, Image, Text and CanvasScaler as plain state.
 namespace UnityEngine.UI
 {
+    [RequireComponent(typeof(RectTransform))]
     public class Graphic : MonoBehaviour
     {
         public Color color = Color.white;
