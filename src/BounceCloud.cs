@@ -6,7 +6,7 @@ public class bounceCloud : MonoBehaviour
     private SpriteRenderer[] children;
     private SliderJoint2D slider;
     private int layerNb;
-    private bool isTurnedOn;
+    private bool isTurnedOn = true;
     private Transform model;
 
     private void Awake()

@@ -5,7 +5,7 @@ namespace DG.Tweening
 {
     public enum DOTweenAnimationType { None, Move, LocalMove, Rotate, LocalRotate, Scale, Fade }
 
-    // Builds its tween on Start (or at the first call before that): autoPlay plays it, otherwise it waits paused.
+    // Builds its tween on Start (or at the first call before that): autoPlay plays it, otherwise it waits paused; its end raises onComplete.
     // The ...ById calls act on the animations of this object with that id; a call on a killed tween builds it again.
     public class DOTweenAnimation : MonoBehaviour
     {
@@ -18,6 +18,7 @@ namespace DG.Tweening
         public LoopType loopType;
         public bool isRelative, isFrom, autoPlay = true, autoKill = true;
         public Tween tween;
+        public UnityEngine.Events.UnityEvent onComplete = new UnityEngine.Events.UnityEvent();
 
         void Start()
         {
@@ -41,7 +42,7 @@ namespace DG.Tweening
                 case DOTweenAnimationType.Fade: tween = GetComponent<SpriteRenderer>().DOFade(endValueFloat, duration); break;
                 default: return;
             }
-            tween.SetId(id).SetEase(easeType).SetLoops(loops, loopType).SetRelative(isRelative).SetDelay(delay).SetAutoKill(autoKill);
+            tween.SetId(id).SetEase(easeType).SetLoops(loops, loopType).SetRelative(isRelative).SetDelay(delay).SetAutoKill(autoKill).OnComplete(onComplete.Invoke);
             if (isFrom)
                 tween.From();
             if (!autoPlay)
