@@ -16,8 +16,8 @@ public class Canon : MonoBehaviour
 
     void Start()
     {
-        StartCoroutine("Shoot");
         sound = GetComponent<AudioSource>();
+        StartCoroutine("Shoot");
     }
 
     /// <summary>

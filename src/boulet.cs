@@ -11,8 +11,8 @@ public class boulet : MonoBehaviour
 
 	public bool autoDestroy = true;
 	
-    // Start is called before the first frame update
-    void Start()
+    // Armed on every spawn: the pool reuses the ball.
+    void OnEnable()
     {
 	    if(autoDestroy)Invoke("Detruire", 4f);
     }
