@@ -553,7 +553,7 @@ public class BossW6 : MonoBehaviour
     {
         // Targets a point one unit behind the current facing side, which makes the boss turn the
         // other way.
-        StartCoroutine(OrientTo(transform.position - Vector3.right*facing));
+        StartCoroutine(OrientTo(boss.transform.position - Vector3.right*facing));
     }
 
     public void OrientToVelocity(int tempFacing)
