@@ -52,4 +52,17 @@ public class HelpersTests
         Assert.Equal(2f, p.y, 3);
         Assert.Equal(new DateTime(2001, 9, 9, 1, 46, 40, DateTimeKind.Utc), Helpers.UnixTimeStampToDateTime(1000000000));
     }
+
+    [Fact]
+    public void AndroidApiVersionReadsTheNumberAfterItsPrefix()
+    {
+        string os = SystemInfo.operatingSystem;
+        SystemInfo.operatingSystem = "Android OS API-26";
+        Assert.Equal(26, Helpers.AndroidApiVersion());
+        SystemInfo.operatingSystem = "Android OS API-x";
+        Assert.Equal(0, Helpers.AndroidApiVersion());
+        SystemInfo.operatingSystem = "Linux";
+        Assert.Equal(0, Helpers.AndroidApiVersion());
+        SystemInfo.operatingSystem = os;
+    }
 }

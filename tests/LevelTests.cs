@@ -55,9 +55,13 @@ public class LevelTests
         Host.RunSeconds(manager.respawnDelay);
         Assert.Equal(1, respawned);
         Assert.Equal(new Vector3(0, 0.5f, 0), player.transform.position);
-        Host.RunFrames(5);
+        TestLevel.Input.SetAxis("Horizontal", -1);
+        Host.RunFrames(20);
         Assert.True(player._states.grounded);
         Assert.True(player._states.canPlay);
+        Assert.Equal(-1, player._states.facing);
+        Assert.Equal(180, player.transform.eulerAngles.y, 1);
+        Assert.True(player.transform.position.x < -1);
         Assert.Empty(Host.errors);
     }
 }
