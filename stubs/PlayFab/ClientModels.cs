@@ -20,7 +20,7 @@ namespace PlayFab.ClientModels
     public class AddSharedGroupMembersRequest { public string SharedGroupId; public List<string> PlayFabIds; }
     public class AddSharedGroupMembersResult { }
     public class ExecuteCloudScriptRequest { public string FunctionName; public object FunctionParameter; }
-    public class ExecuteCloudScriptResult { public string FunctionName; public object FunctionResult; }
+    public class ExecuteCloudScriptResult { public string FunctionName; }
     public class AddOrUpdateContactEmailRequest { public string EmailAddress; }
     public class AddOrUpdateContactEmailResult { }
 }

@@ -46,11 +46,6 @@ namespace UnityEngine
             go.activeSelf = active;
             prefabs.Add(go);
         }
-        public static bool IsPrefab(Object o)
-        {
-            GameObject go = o as GameObject ?? (o as Component)?.gameObject;
-            return go is not null && go.isPrefab;
-        }
 
         public static void RunSeconds(float seconds) { RunFrames((int)Math.Ceiling(seconds / frameDeltaTime - 1e-4)); }
         public static void RunFrames(int n) { for (int i = 0; i < n; i++) Frame(); }

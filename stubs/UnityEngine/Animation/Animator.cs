@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         public RuntimeAnimatorController runtimeAnimatorController;
         public float speed = 1f;
-        public bool applyRootMotion;
 
         // Per-animator play state, kept outside the instance so Instantiate never shares or copies it (a copy starts afresh,
         // as in the engine). An animator skipped for a frame (object inactive or animator disabled) starts afresh too.
@@ -88,16 +87,10 @@ namespace UnityEngine
         public void SetIKPosition(AvatarIKGoal g, Vector3 p) { rt.ikPos[g] = p; }
         public Vector3 GetIKPosition(AvatarIKGoal g) { return rt.ikPos.TryGetValue(g, out Vector3 v) ? v : Vector3.zero; }
         public void SetIKRotation(AvatarIKGoal g, Quaternion q) { rt.ikRot[g] = q; }
-        public Quaternion GetIKRotation(AvatarIKGoal g) { return rt.ikRot.TryGetValue(g, out Quaternion v) ? v : Quaternion.identity; }
         public void SetIKPositionWeight(AvatarIKGoal g, float w) { rt.ikPosW[g] = w; }
-        public float GetIKPositionWeight(AvatarIKGoal g) { return rt.ikPosW.TryGetValue(g, out float v) ? v : 0f; }
         public void SetIKRotationWeight(AvatarIKGoal g, float w) { rt.ikRotW[g] = w; }
-        public float GetIKRotationWeight(AvatarIKGoal g) { return rt.ikRotW.TryGetValue(g, out float v) ? v : 0f; }
         public void SetLookAtPosition(Vector3 p) { rt.lookAt = p; }
         public void SetLookAtWeight(float w) { rt.lookAtW = w; }
-        // Read-back of the look-at values (the host's view; the engine applies them to the skeleton).
-        public Vector3 lookAtPosition { get { return rt.lookAt; } }
-        public float lookAtWeight { get { return rt.lookAtW; } }
 
         // Transitions are instant.
         public bool IsInTransition(int layer) { return false; }

@@ -16,7 +16,6 @@ namespace UnityEngine
         public int shortNameHash, fullPathHash;
         public float normalizedTime, length, speed;
 
-        public int nameHash { get { return fullPathHash; } }
         public bool IsName(string name) { int h = Animator.StringToHash(name); return h == shortNameHash || h == fullPathHash; }
     }
 

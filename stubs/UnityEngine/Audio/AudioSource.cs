@@ -30,7 +30,6 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { lastOneShot = clip; }
         public void Stop() { playing = paused = false; time = 0f; }
         public void Pause() { paused = true; }
-        public void UnPause() { paused = false; }
 
         // Plays until Stop, or until the clip's length (1 s without a clip) has passed unless looping.
         static void Tick()

@@ -44,7 +44,6 @@ namespace UnityEngine
                     Host.Call(mb, value ? "OnEnable" : "OnDisable");
             }
         }
-        public bool isActiveAndEnabled { get { return _enabled && _go.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour

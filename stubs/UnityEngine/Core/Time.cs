@@ -13,7 +13,6 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static float unscaledDeltaTime { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static int frameCount { get; internal set; }
 
         internal static void Reset()

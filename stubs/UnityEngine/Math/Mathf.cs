@@ -23,7 +23,6 @@ namespace UnityEngine
         public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
         public static float LerpUnclamped(float a, float b, float t) { return a + (b - a) * t; }
-        public static float InverseLerp(float a, float b, float v) { return a != b ? Clamp01((v - a) / (b - a)) : 0f; }
         public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
         public static float Sqrt(float f) { return (float)S.Sqrt(f); }
         public static float Sin(float f) { return (float)S.Sin(f); }
@@ -35,12 +34,9 @@ namespace UnityEngine
         public static float Atan2(float y, float x) { return (float)S.Atan2(y, x); }
         public static float Pow(float f, float p) { return (float)S.Pow(f, p); }
         public static float Floor(float f) { return (float)S.Floor(f); }
-        public static float Ceil(float f) { return (float)S.Ceiling(f); }
         public static float Round(float f) { return (float)S.Round(f, System.MidpointRounding.ToEven); }
         public static int FloorToInt(float f) { return (int)S.Floor(f); }
         public static int CeilToInt(float f) { return (int)S.Ceiling(f); }
-        public static int RoundToInt(float f) { return (int)S.Round(f, System.MidpointRounding.ToEven); }
-        public static bool Approximately(float a, float b) { return Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8f); }
         public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
         public static float PingPong(float t, float length) { t = Repeat(t, length * 2f); return length - Abs(t - length); }
         public static float DeltaAngle(float a, float b) { float d = Repeat(b - a, 360f); return d > 180f ? d - 360f : d; }

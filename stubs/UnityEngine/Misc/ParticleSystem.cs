@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         public bool isPlaying { get; private set; }
         public bool isPaused { get; private set; }
-        public bool isStopped { get { return !isPlaying && !isPaused; } }
         public int particleCount { get; private set; }
 
         public void Play(bool withChildren = true) { Each(withChildren, p => { p.isPlaying = true; p.isPaused = false; }); }

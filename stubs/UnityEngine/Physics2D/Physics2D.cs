@@ -172,7 +172,6 @@ namespace UnityEngine
             var l = Overlap(Area(pointA, pointB), layerMask);
             return l.Count > 0 ? l[0] : null;
         }
-        public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB, int layerMask = DefaultRaycastLayers) { return Overlap(Area(pointA, pointB), layerMask).ToArray(); }
         public static int OverlapAreaNonAlloc(Vector2 pointA, Vector2 pointB, Collider2D[] results, int layerMask = DefaultRaycastLayers)
         {
             var l = Overlap(Area(pointA, pointB), layerMask);
@@ -180,13 +179,6 @@ namespace UnityEngine
             for (int i = 0; i < n; i++) results[i] = l[i];
             return n;
         }
-        public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = DefaultRaycastLayers)
-        {
-            var l = Overlap(new Shape2D { kind = 1, c = point, r = radius }, layerMask);
-            return l.Count > 0 ? l[0] : null;
-        }
-        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = DefaultRaycastLayers) { return Overlap(new Shape2D { kind = 1, c = point, r = radius }, layerMask).ToArray(); }
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers) { return OverlapCircle(point, 0f, layerMask); }
 
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {

@@ -10,8 +10,7 @@ namespace UnityEngine
         public float gravityScale = 1f, mass = 1f, angularVelocity;
         public bool simulated = true;
         Vector2 vel;
-        bool sleeping, movePending, rotPending;
-        Vector2 movePos;
+        bool sleeping, rotPending;
         float moveRot;
 
         public bool isKinematic
@@ -31,7 +30,6 @@ namespace UnityEngine
             set { Vector3 e = transform.eulerAngles; transform.eulerAngles = new Vector3(e.x, e.y, value); }
         }
 
-        public void MovePosition(Vector2 p) { movePos = p; movePending = true; }
         public void MoveRotation(float angle) { moveRot = angle; rotPending = true; }
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
         {
@@ -43,15 +41,12 @@ namespace UnityEngine
             sleeping = false;
         }
         public void Sleep() { sleeping = true; vel = Vector2.zero; angularVelocity = 0f; }
-        public void WakeUp() { sleeping = false; }
         public bool IsSleeping() { return sleeping; }
-        public bool IsAwake() { return !sleeping; }
 
         // One fixed step: scripted moves, gravity (dynamic only), velocity and angular velocity.
         internal void Integrate(float dt)
         {
             if (!simulated || bodyType == RigidbodyType2D.Static) return;
-            if (movePending) { position = movePos; movePending = false; }
             if (rotPending) { rotation = moveRot; rotPending = false; }
             if (sleeping) return;
             if (bodyType == RigidbodyType2D.Dynamic) vel += Physics2D.gravity * gravityScale * dt;

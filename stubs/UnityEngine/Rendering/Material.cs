@@ -20,30 +20,15 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        byte[] data;
-
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
         public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
 
         public void ReadPixels(Rect source, int destX, int destY) { }
         public void Apply() { }
 
-        // Keeps the bytes; takes the size from a PNG header when there is one.
-        public bool LoadImage(byte[] bytes)
-        {
-            data = bytes;
-            if (bytes != null && bytes.Length >= 24 && bytes[1] == 'P' && bytes[2] == 'N' && bytes[3] == 'G')
-            {
-                width = BE(bytes, 16);
-                height = BE(bytes, 20);
-            }
-            return bytes != null;
-        }
-
-        // The loaded bytes, or a PNG signature and header giving this texture's size.
+        // A PNG signature and header giving this texture's size.
         public byte[] EncodeToPNG()
         {
-            if (data != null) return data;
             var b = new byte[33];
             new byte[] { 137, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82 }.CopyTo(b, 0);
             for (int i = 0; i < 4; i++)
@@ -55,8 +40,6 @@ namespace UnityEngine
             b[25] = 2;
             return b;
         }
-
-        static int BE(byte[] b, int i) { return b[i] << 24 | b[i + 1] << 16 | b[i + 2] << 8 | b[i + 3]; }
     }
 
     public class Sprite : Object

@@ -112,7 +112,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
 
         internal override Bounds LocalBounds { get { return sprite ? sprite.bounds : base.LocalBounds; } }
     }
