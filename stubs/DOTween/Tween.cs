@@ -104,7 +104,11 @@ namespace DG.Tweening
         public void Play() { playing = active; }
         public void PlayBackwards() { backwards = true; complete = false; playing = active; }
 
-        public void Restart()
+        public void Restart() { Reset(true); }
+        public void Rewind() { Reset(false); }
+
+        // Back to the start, playing again or not.
+        void Reset(bool play)
         {
             if (!active)
                 return;
@@ -112,18 +116,7 @@ namespace DG.Tweening
             elapsed = 0;
             delayLeft = delay;
             backwards = complete = false;
-            playing = true;
-            Apply();
-        }
-
-        public void Rewind()
-        {
-            if (!active)
-                return;
-            Startup();
-            elapsed = 0;
-            delayLeft = delay;
-            backwards = complete = playing = false;
+            playing = play;
             Apply();
         }
 
