@@ -6,11 +6,12 @@ using UnityEngine;
 /// The level's manager. Spawns the current character (StoreManager) at spawnPoint on Start, unless
 /// spawnAtStart is off: the boss level spawns it itself through BossW6.MainFight. A spawned player
 /// cannot play until EnablePlayer. Coins, gems and enemies add themselves to the totals; the
-/// manager counts what is collected or killed into GameData.instance.tempLevel and takes a
-/// collected coin or gem out of play (deactivates it). KillPlayer raises OnDie, stops the player,
-/// then after respawnDelay puts it back at spawnPoint, lets it play and raises OnRespawn.
-/// endStage marks the level finished and loads the next level (tempLevel.nextLevel) through
-/// LoadingAsync's result screen (4).
+/// manager counts what is collected or killed into GameData.instance.tempLevel; a collected coin or
+/// gem flies to the scene's CoinDummy through its StartAttraction and is taken out of play
+/// (deactivated) when it gets there, or at once in a scene without one. KillPlayer raises OnDie,
+/// stops the player, then after respawnDelay puts it back at spawnPoint, lets it play and raises
+/// OnRespawn. endStage marks the level finished and loads the next level (tempLevel.nextLevel)
+/// through LoadingAsync's result screen (4).
 /// </summary>
 public class Manager : MonoBehaviour
 {
@@ -68,16 +69,31 @@ public class Manager : MonoBehaviour
 
     public void ajoutPiece(Coin coin)
     {
-        if (!coin.gameObject.activeSelf) return;
+        // A coin already flying to the counter has its target: it is counted once.
+        if (!coin.gameObject.activeSelf || coin.target != null) return;
         GameData.instance.tempLevel.collectedCoins++;
-        coin.gameObject.SetActive(false);
+        StartCoroutine(FlyToCounter(coin.gameObject, coin.StartAttraction));
     }
 
     public void ajoutGem(GameObject gem)
     {
-        if (!gem.activeSelf) return;
+        Gem g = gem.GetComponent<Gem>();
+        if (!gem.activeSelf || g.target != null) return;
         GameData.instance.tempLevel.collectedGems++;
-        gem.SetActive(false);
+        StartCoroutine(FlyToCounter(gem, g.StartAttraction));
+    }
+
+    // Attracts a collected coin or gem to the scene's CoinDummy (the HUD's coin icon) and takes it
+    // out of play once it is there in x and y; without a CoinDummy, at once.
+    IEnumerator FlyToCounter(GameObject collected, Action<Transform> startAttraction)
+    {
+        CoinDummy dummy = FindObjectOfType<CoinDummy>();
+        if (dummy != null)
+        {
+            startAttraction(dummy.transform);
+            while (Vector2.Distance(collected.transform.position, dummy.transform.position) > 0.5f) yield return null;
+        }
+        collected.SetActive(false);
     }
 
     public void KillEnemy()

@@ -19,28 +19,26 @@ public class CoinsCameraTests
         return Camera.main.gameObject.AddComponent<CameraController>();
     }
 
-    // J3: the player touching a coin and a gem counts them and takes them out; an attracted coin flies to the CoinDummy at the HUD icon.
+    // J3: the player's body and hurt zone touching a coin and a gem count each once; both fly to the CoinDummy at the HUD icon and are taken out there.
     [Fact]
-    public void PlayerCollectsCoinAndGemAndCoinsFlyToTheHudIcon()
+    public void CollectedCoinAndGemFlyToTheHudIconAndGoOut()
     {
-        TestLevel.Start(new Vector3(0, 0.5f, 0));
+        TestLevel.Start(new Vector3(0, 0.5f, 0)).player.transform.Find("hurtZone").tag = "Player";
+        GuiManager.instance.iconCoins.rectTransform.position = new Vector3(960, 1080, 0);
+        var dummy = new GameObject("dummy").AddComponent<CoinDummy>();
         Coin coin = Put<Coin>(3, 0.5f);
         Gem gem = Put<Gem>(5, 0.5f);
         TestLevel.Input.SetAxis("Horizontal", 1);
-        Host.RunSeconds(1.5f);
+        Host.RunSeconds(1);
+        Assert.Equal(new Vector3(0, 5.5f, -10), dummy.transform.position);
+        Assert.True(coin.gameObject.activeSelf && gem.gameObject.activeSelf);
+        Assert.True(coin.GetComponent<Rigidbody2D>().velocity.magnitude > 0 && gem.GetComponent<Rigidbody2D>().velocity.magnitude > 0);
+        Host.RunSeconds(2.5f);
         Assert.Equal(1, GameData.instance.tempLevel.collectedCoins);
         Assert.Equal(1, GameData.instance.tempLevel.collectedGems);
         Assert.False(coin.gameObject.activeSelf || gem.gameObject.activeSelf);
-
-        GuiManager.instance.iconCoins.rectTransform.position = new Vector3(960, 1080, 0);
-        var dummy = new GameObject("dummy").AddComponent<CoinDummy>();
-        Coin flying = Put<Coin>(-20, 5);
-        Host.RunFrames(1);
-        Assert.Equal(new Vector3(0, 5.5f, -10), dummy.transform.position);
-        flying.StartAttraction(dummy.transform);
-        Host.RunSeconds(5);
-        Assert.Equal(0, flying.transform.position.x, 1);
-        Assert.Equal(5.5f, flying.transform.position.y, 1);
+        Assert.True(Vector2.Distance(coin.transform.position, dummy.transform.position) <= 0.5f);
+        Assert.True(Vector2.Distance(gem.transform.position, dummy.transform.position) <= 0.5f);
         Assert.Empty(Host.errors);
     }
 
