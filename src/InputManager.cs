@@ -4,7 +4,7 @@ using Rewired;
 /// <summary>
 /// The player's input. With inputType device (the default) each Update reads Rewired player
 /// playerId: axes "Horizontal" (h) and "Vertical" (v, for ladders), button "Jump" (jumpTouchDown on
-/// the frame it is pressed, jump while held). With manual, the callers set h, v and jumpTouchDown
+/// the frame it is pressed). With manual, the callers set h, v and jumpTouchDown
 /// and nothing here overwrites them, but GoTowards: it points h at a point's x and, since its
 /// callers stop calling it once near the mark, sets h back to 0 itself when the point is within
 /// 0.1 or has been passed.
@@ -22,7 +22,6 @@ public class InputManager : MonoBehaviour
     public float h;
     public float v;
     public bool jumpTouchDown;
-    public bool jump;
 
     bool goingTo;
     float targetX;
@@ -50,6 +49,5 @@ public class InputManager : MonoBehaviour
         h = p.GetAxis("Horizontal");
         v = p.GetAxis("Vertical");
         jumpTouchDown = p.GetButtonDown("Jump");
-        jump = p.GetButton("Jump");
     }
 }

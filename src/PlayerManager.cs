@@ -16,7 +16,8 @@ using UnityEngine;
 /// on a horizontal ladder, at _params.climbSpeed) and sits on the path's dummy; a jump, or pushing
 /// on past an end of the path, calls ExitLadder. It dies (Manager.MasterGame.KillPlayer, if it is the Manager's player, not a copy) in a
 /// trigger tagged DeathZone, or when a collider on the enemies' layers overlaps its hurt zone (the
-/// child collider on layer playerHurtZone), checked each frame.
+/// child collider on layer playerHurtZone), checked each frame and as the collider enters. When a
+/// roll ends (bouleState clears _states.isRolling) its box gets back the size DownCollider halved.
 /// </summary>
 public class PlayerManager : MonoBehaviour
 {
@@ -39,7 +40,7 @@ public class PlayerManager : MonoBehaviour
     Quaternion originModelRot;
     Echelle ladder;
     float lastV;
-    bool wasInChariot, turning;
+    bool wasInChariot, turning, wasRolling;
     Vector3 lastPos;
 
     void Awake()
@@ -78,6 +79,9 @@ public class PlayerManager : MonoBehaviour
             transform.eulerAngles = Vector3.up * (yaw + Mathf.MoveTowards(0, d, 180 / turnTime * dt));
             turning = Mathf.Abs(d) > 180 / turnTime * dt;
         }
+        // bouleState halves the box on entering a roll and clears isRolling on leaving it.
+        if (wasRolling && !_states.isRolling) resetCollider();
+        wasRolling = _states.isRolling;
         if (!_states.canPlay)
         {
             if (controller) controller.velocity = Vector3.zero;
@@ -183,7 +187,11 @@ public class PlayerManager : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D col)
     {
-        if (col.CompareTag("DeathZone")) Die();
+        // An enemy collider entering the hurt zone kills as the overlap in Update does, even when it
+        // is taken out on that contact (a projectile pooled) before Update looks.
+        bool enemyOnHurtZone = _states.canPlay && hurtZone && (layerList.layers.ennemys & 1 << col.gameObject.layer) != 0
+            && hurtZone.bounds.Intersects(col.bounds);
+        if (col.CompareTag("DeathZone") || enemyOnHurtZone) Die();
     }
 
     void Die()

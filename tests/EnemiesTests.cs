@@ -133,6 +133,23 @@ public class EnemiesTests
         Assert.Empty(Host.errors);
     }
 
+    // J6: a ball on the enemy layer, pooled on the player's hurt zone, kills the player once; it respawns.
+    [Fact]
+    public void CanonBallOnTheEnemyLayerKillsThePlayer()
+    {
+        Manager m = TestLevel.Start(new Vector3(-6, 0.5f, 0));
+        int died = 0, back = 0;
+        m.OnDie += () => died++; m.OnRespawn += () => back++;
+        GameObject ball = Ball(true); ball.layer = 11;
+        Canon can = Cannon(-90, ball);
+        Host.RunFrames(1); can.Die();
+        Host.RunSeconds(0.5f);
+        Assert.True(died == 1 && back == 0 && Count<boulet>() == 0);
+        Host.RunSeconds(2.5f);
+        Assert.True(died == 1 && back == 1 && m.player._states.canPlay);
+        Assert.Empty(Host.errors);
+    }
+
     // J6: cannon balls hurt an enemy (guarded, then killed) and explode on a ground wall.
     [Fact]
     public void BallsHurtEnemyAndHitGround()

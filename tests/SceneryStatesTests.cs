@@ -184,8 +184,9 @@ public class SceneryStatesTests
         TestLevel.Input.SetButton("Jump", true); Walk(0, 0.08f);
         True(snd.mute);
         Equal(360 - 15 * 6 * 6 / Mathf.PI, p.model.localEulerAngles.z, 2);
-        p.anim.SetTrigger("stop"); RunFrames(1);
+        p.anim.SetTrigger("stop"); RunFrames(2);
         True(!p._states.isRolling && !snd.isPlaying && p.model.localPosition == Vector3.zero && p.model.localEulerAngles == Vector3.zero);
+        True(p.GetComponent<BoxCollider2D>().size.y == 1 && p.GetComponent<BoxCollider2D>().offset == Vector2.zero);
         p._states.inWater = true; p.anim.SetTrigger("roll"); RunFrames(1);
         True(p._states.isRolling && !snd.isPlaying);
         Empty(errors);

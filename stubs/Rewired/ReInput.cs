@@ -1,8 +1,8 @@
 // Stand-in for the Rewired input package: players read by action name; the host sets the values.
 // API: ReInput.players.GetPlayer(int id) -> Player (same object for the same id, made on demand).
-//   Player.GetAxis(string action) float; GetButton/GetButtonDown/GetButtonUp(string action) bool.
+//   Player.GetAxis(string action) float; GetButtonDown(string action) bool.
 //   Host side: player.SetAxis(string action, float value); player.SetButton(string action, bool down).
-//   GetButtonDown/Up are true from the SetButton call until the end of the next frame's LateUpdate.
+//   GetButtonDown is true from the SetButton call until the end of the next frame's LateUpdate.
 //   Host.Reset clears all players.
 using System.Collections.Generic;
 using UnityEngine;
@@ -37,23 +37,21 @@ namespace Rewired
     {
         public readonly int id;
         readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-        readonly HashSet<string> held = new HashSet<string>(), down = new HashSet<string>(), up = new HashSet<string>();
+        readonly HashSet<string> held = new HashSet<string>(), down = new HashSet<string>();
 
         internal Player(int id) { this.id = id; }
 
         public float GetAxis(string actionName) { float v; return axes.TryGetValue(actionName, out v) ? v : 0f; }
-        public bool GetButton(string actionName) { return held.Contains(actionName); }
         public bool GetButtonDown(string actionName) { return down.Contains(actionName); }
-        public bool GetButtonUp(string actionName) { return up.Contains(actionName); }
 
         public void SetAxis(string actionName, float value) { axes[actionName] = value; }
 
         public void SetButton(string actionName, bool pressed)
         {
             if (pressed && held.Add(actionName)) down.Add(actionName);
-            else if (!pressed && held.Remove(actionName)) up.Add(actionName);
+            else if (!pressed) held.Remove(actionName);
         }
 
-        internal void EndFrame() { down.Clear(); up.Clear(); }
+        internal void EndFrame() { down.Clear(); }
     }
 }
