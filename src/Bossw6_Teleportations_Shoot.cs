@@ -1,6 +1,7 @@
 using UnityEngine;
 using DG.Tweening;
 using UnityEngine.Diagnostics;
+using Ez.Pooly;
 
 public class Bossw6_Teleportations_Shoot : StateMachineBehaviour
 {
@@ -25,6 +26,19 @@ public class Bossw6_Teleportations_Shoot : StateMachineBehaviour
 		// Lets a shooting state restart the teleport count without leaving the teleport sub-state
 		// machine.
 		if(resetTeleport)animator.SetInteger("NumberOfTeleportations", 0);
+		if (shootType == ShootType.smallMissile)
+		{
+			// One auto-aimed rocket from the left hand, pointed at the aim dummy (put on the body
+			// as OnStateUpdate does), with the rocket prefab's own lifetime and speeds.
+			BossW6 boss = BossW6.instance;
+			boss.aimDummy.position = Manager.MasterGame.player.transform.position + Vector3.up;
+			Vector3 hand = boss.boss.leftHand.position;
+			Quaternion aim = Quaternion.Euler(Vector3.forward * Helpers.GetAngle(Vector2.up, boss.aimDummy.position - hand));
+			BossW6_Rocket prefab = boss.rocketPrefab.GetComponent<BossW6_Rocket>();
+			Pooly.Spawn(boss.rocketMuzzlePrefab, hand, aim);
+			Pooly.Spawn(boss.rocketPrefab, hand, aim).GetComponent<BossW6_Rocket>()
+				.Init(prefab.lifeTime, prefab.moveSpeed, prefab.rotateSpeed, true, true, true);
+		}
 		if(shootType == ShootType.LaserCharge)BossW6.instance.laserStart.gameObject.SetActive(true);
 		if (shootType == ShootType.Lazer)
 		{

@@ -66,7 +66,8 @@ public class BossTests
     b.teleportparticlesIn = b.teleportparticlesOut = new[] { Prefab("tp") }; b.hitParticles = Prefab("hit");
     b.bigShootTeleportationPointLeft = P(-10, 4); b.bigShootTeleportationPointRight = P(10, 4);
     b.laserLine = Add<LineRenderer>(); b.missileRainSpawnPos = new[] { P(-4, 20), P(4, 20) }; b.jetPackParticles = new[] { Add<ParticleSystem>() };
-    b.rocketPrefab = Prefab("rocket", r => { r.AddComponent<Rigidbody2D>().isKinematic = true; r.AddComponent<CircleCollider2D>().radius = 0.2f; r.AddComponent<BossW6_Rocket>().explosionPrefab = Prefab("boom"); });
+    b.rocketMuzzlePrefab = Prefab("muzzle");
+    b.rocketPrefab = Prefab("rocket", r => { r.layer = 11; r.AddComponent<Rigidbody2D>().isKinematic = true; var rc = r.AddComponent<CircleCollider2D>(); rc.radius = 0.2f; rc.isTrigger = true; var rk = r.AddComponent<BossW6_Rocket>(); rk.explosionPrefab = Prefab("boom"); rk.lifeTime = 0.5f; });
     b.cage = cage; b.cagePosLow = P(0, 2); b.cagePosHigh = P(0, 14); b.cagePosGround = P(0, 1.5f);
     b.leftHandDummyCage = P(-1, -1, cage); b.cageDoor = P(0, -1, cage);
     b.topPos = P(0, 10); b.backgroundPos = P(0, 6); b.aimDummy = P(0, 0);
@@ -162,18 +163,17 @@ public class BossTests
   }
 
   [Fact]
-  public void RocketsAimHitAndExpireIntoThePool()
+  public void ShootStateFiresAimedRocketsThatFollowThePlayerAndAreReused()
   {
-    var b = Arena(out var m, 5);
-    Transform pl = m.player.transform; int hurts = 0;
-    var enemy = Add<HurtEnnemy>(-12, 4); Box(enemy.transform, 1, 1); enemy.OnPlayerEnter += p => hurts++;
-    var aimed = Fire(-6, 4); aimed.Init(5, 4, 180, true, true, true);
-    var straight = Fire(-9, 4, 90); straight.Init(5, 3, 0, true, false, true);
-    var dud = Fire(-20, 0.5f, 180); dud.Init(1.5f, 2, 0, false, false, false);
-    Host.RunSeconds(0.6f); Assert.True(Vector2.Angle(aimed.transform.up, pl.position - aimed.transform.position) < 45 && dud.gameObject.activeSelf && dud.transform.position.y < 0);
-    Until(() => !aimed.gameObject.activeSelf);
-    Assert.True(Vector2.Distance(aimed.transform.position, pl.position) < 1 && !straight.gameObject.activeSelf && hurts == 1 && !dud.gameObject.activeSelf && Live("boom") == 2);
-    Assert.Contains(Fire(0, 0), new[] { aimed, straight, dud });
+    var b = Arena(out var m, 11.5f); b.rocketPrefab.GetComponent<BossW6_Rocket>().lifeTime = 10;
+    Transform pl = m.player.transform; int died = 0; m.OnDie += () => died++;
+    RunTo("Shoot"); var rocket = Object.FindObjectOfType<BossW6_Rocket>();
+    Assert.True(rocket.autoAim && Live("muzzle") == 1 && rocket.transform.position == b.boss.leftHand.position);
+    Until(() => !rocket.gameObject.activeSelf); Assert.True(died == 0 && rocket.transform.position.y < 0.2f && Live("boom") == 1);
+    RunTo("Shoot"); Assert.True(rocket.gameObject.activeSelf && Live("rocket") == 1 && Live("muzzle") == 2);
+    Until(() => rocket.transform.position.x > pl.position.x - 3); TestLevel.Input.SetButton("Jump", true);
+    float up = -1; Until(() => { up = Mathf.Max(up, rocket.transform.up.y); return !rocket.gameObject.activeSelf; });
+    Assert.True(died == 1 && up > 0.3f && Vector2.Distance(rocket.transform.position, pl.position) < 1);
     Ok();
   }
 
