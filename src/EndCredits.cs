@@ -64,6 +64,14 @@ public class EndCredits : MonoBehaviour
         mixam._animRead.sourceTransform = Manager.MasterGame.player.transform;
         mixam._animRead.enabled = true;
         mixam.enabled = false;
+
+        // As the player walks on, passing the mark of the next transition (levelObjects, one per
+        // transition) opens it: each opens once, in order.
+        for (; currentTransition < transitions.Length; currentTransition++)
+        {
+            while (Manager.MasterGame.player.transform.position.x < levelObjects[currentTransition].position.x) yield return null;
+            OpenEndCredits(transitions[currentTransition]);
+        }
     }
 
     public void OpenEndCredits(EndCreditTransition transition)

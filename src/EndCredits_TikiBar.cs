@@ -47,7 +47,7 @@ public class EndCredits_TikiBar : MonoBehaviour
         float runspeedStart = p._params.runSpeed;
         // Halves run speed over 2 seconds for both characters; animation speed is scaled by the
         // same ratio so feet match the slower pace.
-        DOTween.To(() => p._params.runSpeed, x => { p._params.runSpeed = x; m._params.runSpeed = x; p.anim.speed = x / runspeedStart; m.anim.speed = x / runspeedStart;}, p._params.runSpeed / 2, 2);
+        Tween slowDown = DOTween.To(() => p._params.runSpeed, x => { p._params.runSpeed = x; m._params.runSpeed = x; p.anim.speed = x / runspeedStart; m.anim.speed = x / runspeedStart;}, p._params.runSpeed / 2, 2);
 
         p._inputs.inputType = InputManager.InputType.manual;
         // Takes the copy off animation replay and lets it move on its own manual inputs.
@@ -91,7 +91,8 @@ public class EndCredits_TikiBar : MonoBehaviour
             yield return null;
         }
 
-        // Restores the speeds changed by the tween, for both characters.
+        // Stops the tween, if still running, and restores the speeds it changed, for both characters.
+        slowDown.Kill();
         p.anim.speed = 1;
         m.anim.speed = 1;
         p._params.runSpeed = runspeedStart;

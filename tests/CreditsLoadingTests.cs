@@ -20,7 +20,7 @@ public class CreditsLoadingTests
         return t.gameObject.AddComponent<T>();
     }
 
-    // The credits scene: tiki bar at x 5 (marks 15, 16); lightning and two enemies at x -6.
+    // The credits scene: the transition's mark at x 2; tiki bar at x 5 (marks 7, 8); lightning and two enemies at x -6.
     static void Credits()
     {
         Make<Camera>(0, 1);
@@ -42,6 +42,8 @@ public class CreditsLoadingTests
         tr.musicToEnable.clip = new AudioClip();
         tr.musicToEnable.loop = SoundManager.instance.endLevelMusic.loop = true;
         tr.textPanel.gameObject.SetActive(false);
+        ec.transitions = new[] { tr };
+        ec.levelObjects = new[] { Make<Transform>(2) };
         var p = Make<EndCreditsPNJ>(8);
         Make<Animator>(0, 0, p);
         mixam = Object.Instantiate(maxim = p.gameObject);
@@ -49,8 +51,8 @@ public class CreditsLoadingTests
         mixam.GetComponent<EndCreditsPNJ>().charName = "Mixam";
         var tiki = Make<EndCredits_TikiBar>(5, 1);
         tiki.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
-        tiki.playerPos = Make<Transform>(15);
-        tiki.mixamPos = Make<Transform>(16);
+        tiki.playerPos = Make<Transform>(7);
+        tiki.mixamPos = Make<Transform>(8);
         var b = Make<LightningBoltPrefabScript>();
         b.gameObject.SetActive(false);
         b.Source = Make<Transform>(0, 0, b).gameObject;
@@ -100,7 +102,7 @@ public class CreditsLoadingTests
         var l = Object.FindObjectOfType<LightningBoltPrefabScript>();
         Assert.True(l.Destination.transform.position == new Vector3(-6, 4) && l.Source.transform.position == new Vector3(-6, 21));
 
-        ec.OpenEndCredits(tr);
+        Walk(.05f);
         Host.RunSeconds(2.05f);
         Assert.True(ec.blackScreen.alpha == 1 && tr.textPanel.gameObject.activeSelf && !l1.gameObject.activeSelf && Camera.main.backgroundColor == Color.red);
         Host.RunSeconds(6);
@@ -113,11 +115,10 @@ public class CreditsLoadingTests
         Assert.True(ec.blackScreen.alpha == 0 && l2.intensity == 2);
 
         Walk(1);
-        Host.RunSeconds(2);
-        Assert.True(p._params.runSpeed == 3 && m._params.runSpeed == 3 && m.anim.speed == .5f);
-        Host.RunSeconds(2);
-        Assert.True(Mathf.Abs(p.transform.position.x - 15) < .2f && Mathf.Abs(m.transform.position.x - 16) < .2f && p._params.runSpeed == 6);
+        Host.RunSeconds(.5f);
+        Assert.True(Mathf.Abs(p.transform.position.x - 7) < .2f && Mathf.Abs(m.transform.position.x - 8) < .2f);
         Host.RunSeconds(2.5f);
+        Assert.True(p._params.runSpeed == 6 && m._params.runSpeed == 6 && p.anim.speed == 1 && m.anim.speed == 1);
         Assert.Equal("80 100 TrueTrue", $"{p.transform.eulerAngles.y:0} {m.transform.eulerAngles.y:0} {p.anim.GetBool("GoodBye")}{m.anim.GetBool("GoodBye")}");
         Host.RunSeconds(20);
         Assert.True(tr.musicToEnable.volume == 0 && SoundManager.instance.endLevelMusic.isPlaying && ec.frontBlackScreen.alpha == 1 && ec.maximLogo.transform.localScale == Vector3.one * 2);
@@ -133,7 +134,7 @@ public class CreditsLoadingTests
         Load();
         Host.RunSeconds(5);
         tr.isLastCredit = true;
-        ec.OpenEndCredits(tr);
+        Walk(.4f);
         Host.RunSeconds(15);
         Assert.Equal(-600, tr.textPanel.anchoredPosition.y);
         Assert.True(ec.blackScreen.alpha == 1 && Camera.main.backgroundColor == Color.red && tr.textPanel.gameObject.activeSelf && l1.gameObject.activeSelf);

@@ -265,9 +265,14 @@ namespace DG.Tweening
         {
             Host.AfterUpdate += () =>
             {
+                // As the engine's tween loop does: a getter, setter or callback that throws is
+                // logged, its tween dropped, and the frame goes on.
                 foreach (var t in tweens.ToArray())
                     if (t.active)
-                        t.Step(Time.deltaTime);
+                    {
+                        try { t.Step(Time.deltaTime); }
+                        catch (Exception e) { Host.Report(e); t.Kill(); }
+                    }
             };
             Host.OnReset += () =>
             {
