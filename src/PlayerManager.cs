@@ -189,8 +189,9 @@ public class PlayerManager : MonoBehaviour
     {
         // An enemy collider entering the hurt zone kills as the overlap in Update does, even when it
         // is taken out on that contact (a projectile pooled) before Update looks.
+        Bounds b = col.bounds;
         bool enemyOnHurtZone = _states.canPlay && hurtZone && (layerList.layers.ennemys & 1 << col.gameObject.layer) != 0
-            && hurtZone.bounds.Intersects(col.bounds);
+            && Physics2D.OverlapArea(b.min, b.max, 1 << hurtZone.gameObject.layer) == hurtZone;
         if (col.CompareTag("DeathZone") || enemyOnHurtZone) Die();
     }
 
