@@ -129,10 +129,8 @@ public class BossW6 : MonoBehaviour
         if (Manager.MasterGame)
         {
             Manager.MasterGame.OnRespawn += OnRespawn;
+            Manager.MasterGame.OnDie += OnPlayerDeath;
         }
-
-        // Unlike OnRespawn, this call has no null check and OnDestroy never unsubscribes it.
-        Manager.MasterGame.OnDie += OnPlayerDeath;
     }
 
     void Start()
@@ -216,10 +214,13 @@ public class BossW6 : MonoBehaviour
     {
         boss = bossObject.GetComponent<BossControllerW2>();
         originalScale = boss.transform.localScale;
+        // Taken off first: OnRespawn calls this again, and OnHit is added once.
+        boss.hurtZone.OnPlayerEnter -= OnHit;
         boss.hurtZone.OnPlayerEnter += OnHit;
         var bossHurtZone = boss.GetComponent<HurtEnnemy>();
         if (bossHurtZone)
         {
+            bossHurtZone.OnPlayerEnter -= OnHit;
             bossHurtZone.OnPlayerEnter += OnHit;
         }
 
@@ -343,6 +344,7 @@ public class BossW6 : MonoBehaviour
         if (Manager.MasterGame)
         {
             Manager.MasterGame.OnRespawn -= OnRespawn;
+            Manager.MasterGame.OnDie -= OnPlayerDeath;
         }
     }
 
@@ -575,6 +577,7 @@ public class BossW6 : MonoBehaviour
             }
 
             var rotTweens = DOTween.TweensById("BossRot");
+            for (var i = 0; rotTweens != null && i < rotTweens.Count; i++) rotTweens[i].Kill();
 
             boss.model.DORotate(Vector3.up*angle, 0.5f).SetEase(Ease.OutCubic).SetId("BossRot");
         }
@@ -582,8 +585,8 @@ public class BossW6 : MonoBehaviour
 
     void OrientToAngle(float angle)
     {
-        // Angles above 90 count as facing 1, and any other angle as -1.
-        facing = angle > 90 ? 1 : -1;
+        // Angles above 90 (leftAngle) count as facing -1, and any other angle as 1.
+        facing = angle > 90 ? -1 : 1;
         List<Tween> rotTweens = DOTween.TweensById("BossRot");
         if (rotTweens != null)
         {

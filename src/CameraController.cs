@@ -25,6 +25,9 @@ public class CameraController : MonoBehaviour
 
     public float ZoomOffset;
     private float currentZoomOffset;
+    // The SmoothDamp velocities carry over from one zoom step to the next.
+    private float currentZoomVelocity;
+    private float currentZoomOffsetVelocity;
 
     public Transform _target;
     public PlayerManager player;
@@ -200,10 +203,6 @@ public class CameraController : MonoBehaviour
         }
 
 
-        // This overwrites _lookDirectionModifier every step, so values set by LookDown or
-        // ResetLookUpDown last only until the next HandleCam.
-        _lookDirectionModifier = new Vector3(0, ManualUpDownLookDistance, 0);
-
         Vector3 aheadTargetPos = squarePos + Vector3.up * yOffset + _lookAheadPos + _verticalLookAheadPos + Vector3.forward * _offsetZ + _lookDirectionModifier + CameraOffset;
         newCameraPosition = Vector3.SmoothDamp(transform.position, aheadTargetPos, ref _currentVelocity, CameraSpeed);
         if (GameData.instance.options.qualityLevel != 0 && zoomActive)
@@ -251,9 +250,6 @@ public class CameraController : MonoBehaviour
     protected void Zoom()
     {
         float playerSpeed = player != null ? Mathf.Abs(player._velocity.magnitude) : 0;
-        // The SmoothDamp velocities start at zero on every call, so each step damps from rest.
-        float currentZoomVelocity = 0;
-        float currentZoomOffsetVelocity = 0;
         // Zoom grows linearly with speed and reaches MaximumZoom at speed 10: with Min 9, Max 13
         // and speed 5, the target is 11; above 10 it passes MaximumZoom.
         _currentZoom = Mathf.SmoothDamp(_currentZoom, playerSpeed / 10f * (MaximumZoom - MinimumZoom) + MinimumZoom, ref currentZoomVelocity, ZoomSpeed);

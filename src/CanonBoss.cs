@@ -45,6 +45,8 @@ public class CanonBoss : MonoBehaviour
     }
     private void Shoot()
     {
+            // A disabled cannon holds its fire; the repeating shot goes on once it is enabled again.
+            if (!enabled) return;
             Debug.Log("Shooting !");
             var leBoulet = Ez.Pooly.Pooly.Spawn(boulet.transform, spawnBoulet.transform.position, Quaternion.identity);
             leBoulet.GetComponent<Rigidbody2D>().velocity = spawnBoulet.transform.forward * velocity;

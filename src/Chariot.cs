@@ -101,22 +101,20 @@ public class Chariot : MonoBehaviour
         if (rollSound)
         {
             rollStartVolume = rollSound.volume;
+            rollSound.volume = 0;
         }
-        // These volume writes run even when the field is empty, so all three AudioSources must be
-        // assigned.
-        rollSound.volume = 0;
 
         if (brakeSound)
         {
             brakeStartVolume = brakeSound.volume;
+            brakeSound.volume = 0;
         }
-        brakeSound.volume = 0;
 
         if (landSound)
         {
             landStartVolume = landSound.volume;
+            landSound.volume = 0;
         }
-        landSound.volume = 0;
     }
 
     private void OnEnable()
@@ -219,9 +217,9 @@ public class Chariot : MonoBehaviour
             stopThisFrame = true;
             if (col.contacts.Length > 0)
             {
-                // A ground contact whose normal is not pointing clearly up (y above -0.1) while
+                // A ground contact whose normal is not pointing clearly up (y below 0.1) while
                 // off a rail counts as a wall or roof hit and destroys the cart.
-                if (col.contacts[0].normal.y > -0.1f && currentRail == null)
+                if (col.contacts[0].normal.y < 0.1f && currentRail == null)
                 {
                     //Hit a wall or a roof
                     Die();

@@ -51,7 +51,7 @@ public class Coin : MonoBehaviour {
     }
     void OnTriggerEnter2D(Collider2D col)
     {
-        if (col.CompareTag("Player"))
+        if (col.CompareTag("Player") && Manager.MasterGame != null)
         {
 
             Manager.MasterGame.ajoutPiece(this);

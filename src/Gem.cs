@@ -34,15 +34,13 @@ public class Gem : MonoBehaviour {
     }
     void Awake() {
 
-        // Awake adds to the counts before Start, so totals are ready for any Start that reads
-        // them.
+        // Awake adds to the manager's count before Start, so its total is ready for any Start that
+        // reads it.
         UnityEngine.SceneManagement.SceneManager.sceneLoaded += OnLevelLoaded;
         if (Manager.MasterGame != null) {
           
             Manager.MasterGame.gemsTotal++;
         }
-        // This counts separately from the game manager's total.
-        gemsTotal++;
     }
 
     void OnDestroy() {
@@ -51,6 +49,9 @@ public class Gem : MonoBehaviour {
     }
 
     void Start () {
+        // This counts separately from the game manager's total, in Start: a loaded scene's gems
+        // are awake before the scene-loaded reset.
+        gemsTotal++;
         transform.rotation = Quaternion.identity;
     }
 	
@@ -67,7 +68,7 @@ public class Gem : MonoBehaviour {
     //ajoute la gemme a lobjet ManagerLevel
     void OnTriggerEnter2D(Collider2D col)
     {
-        if (col.CompareTag("Player")) {
+        if (col.CompareTag("Player") && Manager.MasterGame != null) {
 
             // The whole object is passed to the manager, unlike coins, which pass the component.
             Manager.MasterGame.ajoutGem(this.gameObject);

@@ -162,7 +162,7 @@ public class SocialManager : MonoBehaviour
 
     void PlayFabFacebookLogin(ILoginResult fbResult = null)
     {
-        if (fbResult.Error != null)
+        if (fbResult.Error != null || fbResult.Cancelled)
         {
             Debug.Log(fbResult.Error);
             return;

@@ -11,9 +11,10 @@ public class boulet : MonoBehaviour
 
 	public bool autoDestroy = true;
 	
-    // Armed on every spawn: the pool reuses the ball.
+    // Armed on every spawn: the pool reuses the ball, and its last life's position is forgotten.
     void OnEnable()
     {
+	    lastPos = Vector3.zero;
 	    if(autoDestroy)Invoke("Detruire", 4f);
     }
 

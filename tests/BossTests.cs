@@ -207,6 +207,10 @@ public class BossTests
     Host.RunSeconds(2.8f); Assert.True(b.boss.gameObject.activeSelf);
     Host.RunSeconds(0.3f); Assert.False(b.boss.gameObject.activeSelf || cam.enabled || !trig.isActive);
     Host.RunSeconds(1); Assert.True(m.player._states.canPlay && cam.enabled && b.levelCamZones[0].activeSelf && !trig.isActive && cam._currentZoom == cam.originMinZoom);
+    int respawns = 0; m.OnRespawn += () => respawns++;
+    Object.Destroy(b.gameObject); Object.Destroy(b.boss.gameObject); Host.RunFrames(1);
+    Box(P(4, 0.5f), 2, 1).tag = "DeathZone"; m.player.transform.position = new Vector3(4, 0.5f); Host.RunSeconds(4.5f);
+    Assert.Equal(1, respawns);
     Ok();
   }
 }

@@ -106,6 +106,17 @@ public class CartLadderTests
         Assert.Empty(Host.errors);
     }
 
+    // Off a rail, a landing on flat ground is no wreck: only a wall or a roof is.
+    [Fact]
+    public void CartOffARailLandsOnTheGroundWhole()
+    {
+        TestLevel.Start(new Vector3(-45, 0.5f, 0));
+        Chariot cart = Cart(new Vector3(10, 0.5f), new Vector3(20, 0.5f));
+        Host.RunSeconds(4);
+        Assert.True(cart.gameObject.activeSelf && cart.GetComponentInChildren<Rigidbody>().isKinematic);
+        Assert.Empty(Host.errors);
+    }
+
     static Echelle Ladder(PlayerManager player, Vector3 pos, bool straight, float split, bool smooth, params Vector2[] verts)
     {
         var c = Child<BoxCollider2D>(player.gameObject, "VerticalHang");

@@ -98,7 +98,7 @@ public class CoinsCameraTests
         Assert.Empty(Host.errors);
     }
 
-    // J4: while airborne the view leads by the vertical speed: a fast fall keeps it near the player, not trailing above.
+    // J4: while airborne the view leads by the vertical speed: a fast fall keeps it near the player, not trailing above; LookDown lowers the view.
     [Fact]
     public void CameraLeadsAFallingPlayer()
     {
@@ -107,6 +107,10 @@ public class CoinsCameraTests
         Host.RunSeconds(1.5f);
         Assert.True(m.player._velocity.y < -30);
         Assert.InRange(cam.transform.position.y - m.player.transform.position.y, 0, 1.5f);
+        cam.ManualUpDownLookDistance = 3;
+        cam.LookDown();
+        Host.RunSeconds(3);
+        Assert.Equal(-3, cam.transform.position.y - m.player.transform.position.y, 0);
     }
 
     // J4: the view stays inside a camera zone on layer 30, and a constrained axis holds.

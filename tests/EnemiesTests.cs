@@ -165,7 +165,7 @@ public class EnemiesTests
         Assert.Empty(Host.errors);
     }
 
-    // J6: CanonBoss tweens on enable, rewinds on disable, shoots from Start to StopShooting; its ball makes BossW1 laugh.
+    // J6: CanonBoss tweens on enable, rewinds on disable, shoots from Start to StopShooting but not while disabled; its ball makes BossW1 laugh.
     [Fact]
     public void CanonBossShootsAndBossLaughs()
     {
@@ -184,9 +184,15 @@ public class EnemiesTests
         cb.StartShooting();
         Host.RunSeconds(0.5f);
         Assert.True(boss.laugh2Sound.isPlaying && Count<bouletBoss>() == 0 && Count<ParticleSystem>() == 2);
-        cb.StopShooting();
+        cb.enabled = false;
         Host.RunSeconds(1);
         Assert.True(Count<bouletBoss>() == 0 && Count<ParticleSystem>() == 2);
+        cb.enabled = true;
+        Host.RunSeconds(1);
+        Assert.True(Count<bouletBoss>() == 0 && Count<ParticleSystem>() == 4);
+        cb.StopShooting();
+        Host.RunSeconds(1);
+        Assert.True(Count<bouletBoss>() == 0 && Count<ParticleSystem>() == 4);
         c.SetActive(false); Assert.Equal(2.5f, c.transform.position.y, 3);
         Assert.Empty(Host.errors);
     }

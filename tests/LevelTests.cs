@@ -19,6 +19,11 @@ public class LevelTests
         Assert.Equal(3, manager.coinTotal);
         Assert.Equal(1, manager.gemsTotal);
         Assert.Equal(1, manager.enemyTotal);
+        // The next scene's gems count themselves after the scene-loaded reset.
+        Host.RegisterScene("gems", () => { for (int i = 0; i < 2; i++) new GameObject("gem").AddComponent<Gem>(); });
+        UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("gems");
+        Host.RunFrames(3);
+        Assert.Equal(2, Gem.gemsTotal);
         Assert.Empty(Host.errors);
     }
 

@@ -61,8 +61,12 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) { Host.StopRoutines(c => c.owner == this && c.method == methodName); }
         public void StopAllCoroutines() { Host.StopRoutines(c => c.owner == this); }
 
-        /// <summary>Calls the method after time seconds of scaled time (from the frame loop, even when disabled).</summary>
-        public void Invoke(string methodName, float time) { Host.invokes.Add(new Host.Inv { b = this, name = methodName, at = Time.time + time }); }
+        /// <summary>Calls the method after time seconds of scaled time (from the frame loop, even when disabled); on a destroyed behaviour it throws, as the engine does.</summary>
+        public void Invoke(string methodName, float time)
+        {
+            if (destroyed) throw new NullReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.");
+            Host.invokes.Add(new Host.Inv { b = this, name = methodName, at = Time.time + time });
+        }
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             Host.invokes.Add(new Host.Inv { b = this, name = methodName, at = Time.time + time, rate = repeatRate });
