@@ -113,7 +113,7 @@ public class BossW6 : MonoBehaviour
     public ParticleSystem shieldParticle;
     public GameObject[] levelCamZones;
 
-    [HeaderAttribute("End Cinematic")] public ParticleSystem bigVortex;
+    [Header("End Cinematic")] public ParticleSystem bigVortex;
     public Animator mixamAnim;
     public InputManager mixamInputs;
     public Transform bossEndPos;
@@ -293,10 +293,10 @@ public class BossW6 : MonoBehaviour
     {
         isGrounded =
                 Physics2D.OverlapArea(boss.groundCheck.bounds.min, boss.groundCheck.bounds.max,
-                    (int) layerList.layers.ground) != null;
+                    layerList.layers.ground) != null;
         isCloseToGround =
                 Physics2D.OverlapArea(boss.lowGroundCheck.bounds.min, boss.lowGroundCheck.bounds.max,
-                    (int) layerList.layers.ground) != null;
+                    layerList.layers.ground) != null;
         if (boss.body)
         {
             if (Time.deltaTime > 0)
@@ -411,8 +411,7 @@ public class BossW6 : MonoBehaviour
         cam.enabled = false;
         // Only the zone width sets the zoom: orthographicSize is half the view height, so half the
         // zone width divided by the aspect ratio fits the width. Example: a 32 wide zone on 16:9
-        // gives 16 / 1.78 = 9. ratioZone is not used.
-        float ratioZone = zone.size.x/(zone.size.y);
+        // gives 16 / 1.78 = 9.
         float ratioScreen = (float) Screen.width/Screen.height;
         float wantedSize = zone.size.x/2/ratioScreen;
         DOTween.To(() => cam.GetComponent<Camera>().orthographicSize, x => cam.GetComponent<Camera>().orthographicSize = x,

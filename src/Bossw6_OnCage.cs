@@ -3,8 +3,6 @@ using UnityEngine;
 
 public class Bossw6_OnCage : StateMachineBehaviour
 {
-	
-	private static DG.Tweening.Core.DOSetter<float> dgb;
     public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
         animator.SetIKPositionWeight(AvatarIKGoal.LeftHand, 1);

@@ -250,7 +250,7 @@ public class Chariot : MonoBehaviour
 
         if (explosion)
         {
-            GameObject ex = Instantiate(explosion, explosionPosition.position, explosionPosition.rotation);
+            Instantiate(explosion, explosionPosition.position, explosionPosition.rotation);
         }
 
         if (pieces != null)

@@ -66,7 +66,7 @@ public class RailLine : MonoBehaviour
             Vector3 b = World(i + 1);
             Vector2 ab = b - a;
             float segment = ab.magnitude;
-            float t = segment > 0 ? Mathf.Clamp01(Vector2.Dot((Vector2)(point - a), ab) / (segment * segment)) : 0;
+            float t = segment > 0 ? Mathf.Clamp01(Vector2.Dot(point - a, ab) / (segment * segment)) : 0;
             Vector3 p = Vector3.Lerp(a, b, t);
             float d = Vector2.Distance(p, point);
             if (d < best)
