@@ -706,15 +706,15 @@ public class BossW6 : MonoBehaviour
         {
             SoundManager.instance.bossMusic.Stop();
         });
-        Vector3 bossPos = playerEndPos.position;
-        float dist = bossPos.x - Manager.MasterGame.player.transform.position.x;
+        Vector3 endPos = playerEndPos.position;
+        float dist = endPos.x - Manager.MasterGame.player.transform.position.x;
         // Walks the player by setting the input each frame until they are within 0.1 of the end
         // mark. The target is read again every frame in case it moves.
         while (Mathf.Abs(dist) > 0.1f)
         {
             Manager.MasterGame.player._inputs.h =  dist > 0 ? 1 : -1;
-            bossPos = playerEndPos.position;
-            dist = bossPos.x - Manager.MasterGame.player.transform.position.x;
+            endPos = playerEndPos.position;
+            dist = endPos.x - Manager.MasterGame.player.transform.position.x;
             yield return null;
         }
         Manager.MasterGame.player._inputs.h = 0;

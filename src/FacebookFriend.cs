@@ -24,11 +24,11 @@ public class FacebookFriend
     {
         if (isMe)
         {
-            FB.API("/" + facebookID + "?fields=first_name,last_name,email,gender,age_range", HttpMethod.POST, LoginCallback2);
+            FB.API("/" + facebookID + "?fields=first_name,last_name,email,gender,age_range", HttpMethod.POST, NameCallback);
         }
     }
 
-    void LoginCallback2(IGraphResult result)
+    void NameCallback(IGraphResult result)
     {
         // Drops the response if the player logged out before it arrived.
         if (!FB.IsLoggedIn) return;

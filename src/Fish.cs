@@ -42,10 +42,10 @@ public class Fish : MonoBehaviour
         // height up or down from the box centre.
         offset = new Vector3(Random.Range(col.size.x/4, col.size.x/2) * mult.x, Random.Range(0, col.size.y/2) * mult.y, 0) + (Vector3)col.offset;
         target = transform.position + offset;
-        float newAnlge = initRotation;
+        float newAngle = initRotation;
         if(target.x < fish.transform.position.x)
-            newAnlge = -newAnlge;
-        model.DOLocalRotate(Vector3.up * newAnlge, turnTime).SetEase(Ease.InOutSine);
+            newAngle = -newAngle;
+        model.DOLocalRotate(Vector3.up * newAngle, turnTime).SetEase(Ease.InOutSine);
         MoveToTarget();
     }
 
