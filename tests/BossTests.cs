@@ -9,7 +9,7 @@ using HS = BossW6_HurtState;
 using J = Bossw6_JetPack.JetPackAction;
 using UnityEngine.SceneManagement;
 
-// J11: the boss fight.
+// The boss fight.
 public class BossTests
 {
   static Transform P(float x, float y, Transform parent = null) { var t = new GameObject("p").transform; t.SetParent(parent, false); t.localPosition = new Vector3(x, y); return t; }

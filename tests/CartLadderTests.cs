@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J7 (the mine cart) and J8 (the ladder).
+// The mine cart and the ladder.
 public class CartLadderTests
 {
     static T Child<T>(GameObject p, string n) where T : Component

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J3 (coins and gems) and J4 (the camera).
+// Coins and gems, and the camera.
 public class CoinsCameraTests
 {
     static T Put<T>(float x, float y) where T : Component
@@ -19,7 +19,7 @@ public class CoinsCameraTests
         return Camera.main.gameObject.AddComponent<CameraController>();
     }
 
-    // J3: the player's body and hurt zone touching a coin and a gem count each once; both fly to the CoinDummy at the HUD icon and are taken out there.
+    // The player's body and hurt zone touching a coin and a gem count each once; both fly to the CoinDummy at the HUD icon and are taken out there.
     [Fact]
     public void CollectedCoinAndGemFlyToTheHudIconAndGoOut()
     {
@@ -42,7 +42,7 @@ public class CoinsCameraTests
         Assert.Empty(Host.errors);
     }
 
-    // J3: attraction speeds up by 10 per second and holds at 50, for coins and gems.
+    // Attraction speeds up by 10 per second and holds at 50, for coins and gems.
     [Fact]
     public void AttractionSpeedsUpToItsCap()
     {
@@ -62,7 +62,7 @@ public class CoinsCameraTests
         Assert.True(coin.transform.position.x > 200);
     }
 
-    // J3: coin particles burst out, each in its own direction, components within 15.
+    // Coin particles burst out, each in its own direction, components within 15.
     [Fact]
     public void CoinParticlesBurstOut()
     {
@@ -78,7 +78,7 @@ public class CoinsCameraTests
         Assert.All(v, b => Assert.True(b.velocity.magnitude > 0 && Mathf.Abs(b.velocity.x) <= 15 && Mathf.Abs(b.velocity.y) <= 15));
     }
 
-    // J4: the camera follows the runner with look-ahead and zooms by speed; at quality 0 it trails, fixed at MaximumZoom.
+    // The camera follows the runner with look-ahead and zooms by speed; at quality 0 it trails, fixed at MaximumZoom.
     [Fact]
     public void CameraFollowsAheadAndZoomsWithSpeedUnlessQualityIsZero()
     {
@@ -98,7 +98,7 @@ public class CoinsCameraTests
         Assert.Empty(Host.errors);
     }
 
-    // J4: while airborne the view leads by the vertical speed: a fast fall keeps it near the player, not trailing above; LookDown lowers the view.
+    // While airborne the view leads by the vertical speed: a fast fall keeps it near the player, not trailing above; LookDown lowers the view.
     [Fact]
     public void CameraLeadsAFallingPlayer()
     {
@@ -113,7 +113,7 @@ public class CoinsCameraTests
         Assert.Equal(-3, cam.transform.position.y - m.player.transform.position.y, 0);
     }
 
-    // J4: the view stays inside a camera zone on layer 30, and a constrained axis holds.
+    // The view stays inside a camera zone on layer 30, and a constrained axis holds.
     [Fact]
     public void CameraStaysInZoneAndHoldsAConstrainedAxis()
     {

@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 using DigitalRuby.ThunderAndLightning;
 using Xunit;
 
-// J12 (the end credits) and J13 (the loading screen).
+// The end credits and the loading screen.
 public class CreditsLoadingTests
 {
     static EndCredits ec;
@@ -83,7 +83,7 @@ public class CreditsLoadingTests
         Host.RunSeconds(1.1f);
     }
 
-    [Fact] // J12: loaded as BossW6 does, through to the world map
+    [Fact] // Loaded as BossW6 does, through to the world map
     public void CreditsRun()
     {
         TestLevel.Start(new Vector3(0, 0.5f, 0));
@@ -127,7 +127,7 @@ public class CreditsLoadingTests
         Assert.Empty(Host.errors);
     }
 
-    [Fact] // J12: a last credit only shows its text
+    [Fact] // A last credit only shows its text
     public void LastCredit()
     {
         TestLevel.Start(Vector3.up);
@@ -141,7 +141,7 @@ public class CreditsLoadingTests
         Assert.True(!tr.nextLevel.activeSelf && !tr.musicToEnable.isPlaying && RenderSettings.ambientLight != Color.green);
     }
 
-    [Fact] // J13: the level's end
+    [Fact] // The level's end
     public void EndStageLoads()
     {
         Manager man = TestLevel.Start(Vector3.up);
@@ -161,7 +161,7 @@ public class CreditsLoadingTests
         Assert.Empty(Host.errors);
     }
 
-    [Fact] // J13: screens, results, a value that does nothing
+    [Fact] // Screens, results, a value that does nothing
     public void ScreensAndResults()
     {
         LoadingAsync l = null;

@@ -2,7 +2,7 @@ using UnityEngine;
 using DG.Tweening;
 using Xunit;
 
-// J5 (enemies) and J6 (cannons and projectiles).
+// Enemies, cannons and projectiles.
 public class EnemiesTests
 {
     static GameObject Go(string n, Transform p = null, float x = 0, float y = 0)
@@ -48,7 +48,7 @@ public class EnemiesTests
         c.SetActive(true); return can;
     }
 
-    // J5: walks, turns at a wall and at another enemy, sleeps off screen after its first 2 s, walks again when seen.
+    // Walks, turns at a wall and at another enemy, sleeps off screen after its first 2 s, walks again when seen.
     [Fact]
     public void EnemiesWalkTurnAndSleepOffScreen()
     {
@@ -70,7 +70,7 @@ public class EnemiesTests
         Assert.Empty(Host.errors);
     }
 
-    // J5: a stomp (player body and hurt zone both enter) hurts once in the guard; at 0 it dies, counted; -1 never dies.
+    // A stomp (player body and hurt zone both enter) hurts once in the guard; at 0 it dies, counted; -1 never dies.
     [Fact]
     public void StompHurtsOnceAndKillsAtZero()
     {
@@ -93,7 +93,7 @@ public class EnemiesTests
         }
     }
 
-    // J5: a deathZone kills an enemy (even at -1), destroys the rest of the enemy layer only; EnemyAction relays Shoot.
+    // A deathZone kills an enemy (even at -1), destroys the rest of the enemy layer only; EnemyAction relays Shoot.
     [Fact]
     public void DeathZoneAndEnemyAction()
     {
@@ -114,7 +114,7 @@ public class EnemiesTests
         Assert.Empty(Host.errors);
     }
 
-    // J6: Canon fires at once with sound; the ball explodes on the hurt zone, is reused, explodes on its timer; Die stops.
+    // Canon fires at once with sound; the ball explodes on the hurt zone, is reused, explodes on its timer; Die stops.
     [Fact]
     public void CanonFiresPooledBalls()
     {
@@ -133,7 +133,7 @@ public class EnemiesTests
         Assert.Empty(Host.errors);
     }
 
-    // J6: a ball on the enemy layer, pooled on the player's hurt zone, kills the player once; it respawns.
+    // A ball on the enemy layer, pooled on the player's hurt zone, kills the player once; it respawns.
     [Fact]
     public void CanonBallOnTheEnemyLayerKillsThePlayer()
     {
@@ -150,7 +150,7 @@ public class EnemiesTests
         Assert.Empty(Host.errors);
     }
 
-    // J6: cannon balls hurt an enemy (guarded, then killed) and explode on a ground wall.
+    // Cannon balls hurt an enemy (guarded, then killed) and explode on a ground wall.
     [Fact]
     public void BallsHurtEnemyAndHitGround()
     {
@@ -165,7 +165,7 @@ public class EnemiesTests
         Assert.Empty(Host.errors);
     }
 
-    // J6: CanonBoss tweens on enable, rewinds on disable, shoots from Start to StopShooting but not while disabled; its ball makes BossW1 laugh.
+    // CanonBoss tweens on enable, rewinds on disable, shoots from Start to StopShooting but not while disabled; its ball makes BossW1 laugh.
     [Fact]
     public void CanonBossShootsAndBossLaughs()
     {
@@ -197,7 +197,7 @@ public class EnemiesTests
         Assert.Empty(Host.errors);
     }
 
-    // J6: a snowball bursts on the ground; SpawnOnTrig spawns for the player (layer 8), not for other layers.
+    // A snowball bursts on the ground; SpawnOnTrig spawns for the player (layer 8), not for other layers.
     [Fact]
     public void SnowballAndSpawnOnTrig()
     {

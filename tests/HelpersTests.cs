@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// J16: the helpers and the cached number strings.
+// The helpers and the cached number strings.
 public class HelpersTests
 {
     [Fact]

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// J1 (the level starts) and J2 (the player plays).
+// The level starts, and the player plays.
 public class LevelTests
 {
     [Fact]

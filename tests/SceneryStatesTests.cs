@@ -6,7 +6,7 @@ using static UnityEngine.Host;
 using static Xunit.Assert;
 using static DG.Tweening.DOTweenAnimationType;
 
-// J9 (bounce cloud and scenery) and J10 (the player's states).
+// The bounce cloud and scenery, and the player's states.
 public class SceneryStatesTests
 {
     static GameObject Child(GameObject p, string name)

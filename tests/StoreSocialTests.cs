@@ -5,7 +5,7 @@ using PlayFab;
 using UnityEngine;
 using Xunit;
 
-// J14 (store) and J15 (social).
+// The store and the social features.
 public class StoreSocialTests
 {
     static FBUser me;
