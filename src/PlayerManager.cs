@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The player. While _states.canPlay it runs by its InputManager's h at _params.runSpeed through
 /// its CharacterController2D, jumps on the jump press when grounded, and keeps _states.grounded
-/// and _velocity (the camera reads them). Readings taken where the callers leave it open:
+/// and _velocity (the camera reads them).
 /// canPlay off freezes it (and drops its speed), activeInputs off only ignores its input; in a cart (inChariot) the cart
 /// carries it and it does not move itself (grounded is the cart's), and when the cart lets it go
 /// Orient comes back on. flip(right, instant) sets facing (1 right, -1 left) and turns the player's
